@@ -40,6 +40,7 @@ public class ForceFieldBehavior1 : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		RotateHaloLimit ();
+		CheckFieldState ();
     }
 
 	void OnTriggerEnter2D(Collider2D other){

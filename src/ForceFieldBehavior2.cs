@@ -41,6 +41,7 @@ public class ForceFieldBehavior2 : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		RotateHaloLimit ();
+		CheckFieldState ();
     }
 
 	void OnTriggerEnter2D(Collider2D other){

@@ -122,8 +122,8 @@ public class MatchController : MonoBehaviour {
 	}
 
 	public void block(GameObject gate, GameObject ball) {
-		// Velocity scales with the distance from ball to gate, so the bounce is not a fixed speed.
-		Vector2 direction = gate.transform.position - ball.gameObject.transform.position;
+		// The ball bounces away from the gate, at a speed that scales with its distance from the gate.
+		Vector2 direction = ball.gameObject.transform.position - gate.transform.position;
 		ball.rigidbody2D.velocity = direction * blockSpeed;
 
 		GateController gateBehavior = gate.GetComponent<GateController>();
@@ -235,9 +235,9 @@ public class MatchController : MonoBehaviour {
 
 	private void RandomizeArray(int[] list){
 		for (int lastIndex = list.Length-1; lastIndex > 0; lastIndex--){
-			// The upper bound of Random.Range with ints is exclusive, so an element never stays at
-			// its own index.
-			int randomIndex = Random.Range(0,lastIndex);
+			// The upper bound of Random.Range with ints is exclusive, so lastIndex + 1 lets an element
+			// stay at its own index.
+			int randomIndex = Random.Range(0,lastIndex + 1);
 			int temp = list[lastIndex];
 			list[lastIndex] = list[randomIndex];
 			list[randomIndex] = temp;
