@@ -64,8 +64,8 @@ public class Player1Controller : MonoBehaviour {
 			
 			transform.position = Vector2.Lerp(startPoint, goalPoint, percentageComplete);
 			
-			// Exact zero is reached because Lerp clamps at the goal once two seconds pass.
-			if(Vector2.Distance(transform.position, goalPoint) == 0) {
+			// Lerp clamps at the goal once two seconds pass, but its sum can round a hair off it.
+			if(Vector2.Distance(transform.position, goalPoint) == 0 || percentageComplete >= 1.0f) {
 				setIdle();
 			}
 		}

@@ -59,7 +59,8 @@ public class Player2Controller : MonoBehaviour {
 			
 			transform.position = Vector2.Lerp(startPoint, goalPoint, percentageComplete);
 			
-			if(Vector2.Distance(transform.position, goalPoint) == 0) {
+			// Lerp's sum can round a hair off the goal, so the glide also ends once two seconds pass.
+			if(Vector2.Distance(transform.position, goalPoint) == 0 || percentageComplete >= 1.0f) {
 				setIdle();
 			}
 		}

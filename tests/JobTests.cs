@@ -81,6 +81,17 @@ public class JobTests {
 		Engine.Run(10);
 		Assert.True(GameObject.Find("player1").transform.position.x > -4.9f);
 		Assert.True(GameObject.Find("player2").transform.position.y < -0.1f);
+
+		// Spawn points where the glide's last step rounds a hair off the goal.
+		Arena.Build();
+		GameObject.Find("spawnPointPlayer1").transform.position = new Vector3(-5, 0.1f, 0);
+		GameObject.Find("spawnPointPlayer2").transform.position = new Vector3(5, 0.1f, 0);
+		Engine.Run(Glide);
+		Input.SetAxis("Horizontal1", 1);
+		Input.SetAxis("Vertical2", -1);
+		Engine.Run(10);
+		Assert.True(GameObject.Find("player1").transform.position.x > -4.9f);
+		Assert.True(GameObject.Find("player2").transform.position.y < 0);
 	}
 
 	[Fact]
