@@ -165,7 +165,7 @@ public static class Program {
 		return string.Format("({0:0.00}, {1:0.00})", g.transform.position.x, g.transform.position.y);
 	}
 
-	private static int Lit(GameObject[] lights) {
+	public static int Lit(GameObject[] lights) {
 		return lights.Count(light => light.GetComponent<SpriteRenderer>().enabled);
 	}
 }

@@ -41,10 +41,6 @@ public class JobTests {
 		return log.ToString().Split('\n').Count(line => line.EndsWith(text));
 	}
 
-	private static int Lit(GameObject[] lights) {
-		return lights.Count(light => light.GetComponent<SpriteRenderer>().enabled);
-	}
-
 	private static void Near(Vector2 expected, Vector2 actual) {
 		Assert.True(Vector2.Distance(expected, actual) < 1e-3, $"({actual.x}, {actual.y}) is not ({expected.x}, {expected.y})");
 	}
@@ -129,13 +125,13 @@ public class JobTests {
 		ball.transform.parent = player1.transform;
 		Put(ball, win.transform.position);
 		Engine.Run(1);
-		Assert.Equal(0, Lit(match.lightsPlayer2));
+		Assert.Equal(0, Program.Lit(match.lightsPlayer2));
 
 		ball.transform.parent = null;
 		Object.Instantiate(match.stunPowerUp, new Vector3(0, 5, 0), Quaternion.identity);
 		Put(ball, win.transform.position);
 		Assert.True(match.lightsPlayer2[0].GetComponent<SpriteRenderer>().enabled);
-		Assert.Equal((0, 1), (Lit(match.lightsPlayer1), Lit(match.lightsPlayer2)));
+		Assert.Equal((0, 1), (Program.Lit(match.lightsPlayer1), Program.Lit(match.lightsPlayer2)));
 		Assert.Equal(1, Printed("player2 animation win on"));
 		Assert.Equal(1, Printed("player1 animation lose on"));
 		Assert.Equal(1, Printed("match plays scoreSound"));
@@ -153,10 +149,10 @@ public class JobTests {
 			Put(Ball(), Gate(match.gatesPlayer1, GateController.Type.Win).transform.position);
 			Engine.Run(point < 10 ? Glide : 170);
 		}
-		Assert.Equal(10, Lit(match.lightsPlayer2));
+		Assert.Equal(10, Program.Lit(match.lightsPlayer2));
 		Assert.Null(Ball());
 		Engine.Run(15);
-		Assert.Equal((0, 0), (Lit(match.lightsPlayer1), Lit(match.lightsPlayer2)));
+		Assert.Equal((0, 0), (Program.Lit(match.lightsPlayer1), Program.Lit(match.lightsPlayer2)));
 		Near(Vector2.zero, Ball().transform.position);
 	}
 
