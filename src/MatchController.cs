@@ -44,16 +44,14 @@ public class MatchController : MonoBehaviour {
 			case GateController.Ownership.Player1:
 			// The light index equals the score before incrementing, so ten lights cover scores up
 			// to ten.
-			GameObject lightP2 = lightsPlayer2[player2Score];
-			lightP2.GetComponent<SpriteRenderer>().enabled = true;
+			lightsPlayer2[player2Score].GetComponent<SpriteRenderer>().enabled = true;
 			player2Score += 1;
 			GameObject.Find("player2").GetComponent<Player2Controller>().setWin();
 			GameObject.Find("player1").GetComponent<Player1Controller>().setLose();
 			break;
 			
 			case GateController.Ownership.Player2:
-			GameObject lightP1 = lightsPlayer1[player1Score];	
-			lightP1.GetComponent<SpriteRenderer>().enabled = true;
+			lightsPlayer1[player1Score].GetComponent<SpriteRenderer>().enabled = true;
 			player1Score += 1;
 			GameObject.Find("player1").GetComponent<Player1Controller>().setWin();
 			GameObject.Find("player2").GetComponent<Player2Controller>().setLose();
@@ -87,17 +85,13 @@ public class MatchController : MonoBehaviour {
 	}
 
 	public void TraversePortal(GateController.Ownership player){
-		GateController targetGate;
 		switch (player) {
 			case GateController.Ownership.Player1:
 			// A portal entered on player one's side releases the ball from player two's portal,
 			// and vice versa.
 			foreach(GameObject gate in gatesPlayer2) {
-				targetGate = gate.GetComponent<GateController>();
-			
-				if(targetGate.type == GateController.Type.Portal){
-					GameObject ball = GameObject.FindWithTag("ball");
-					Destroy(ball);
+				if(gate.GetComponent<GateController>().type == GateController.Type.Portal){
+					Destroy(GameObject.FindWithTag("ball"));
 					SpawnBallFromPortal(gate);
 					break;
 				}
@@ -106,11 +100,8 @@ public class MatchController : MonoBehaviour {
 			break;
 			case GateController.Ownership.Player2:
 			foreach(GameObject gate in gatesPlayer1) {
-				targetGate = gate.GetComponent<GateController>();
-			
-				if(targetGate.type == GateController.Type.Portal){
-					GameObject ball = GameObject.FindWithTag("ball");
-					Destroy(ball);
+				if(gate.GetComponent<GateController>().type == GateController.Type.Portal){
+					Destroy(GameObject.FindWithTag("ball"));
 					SpawnBallFromPortal(gate);
 					break;
 				}
@@ -123,7 +114,7 @@ public class MatchController : MonoBehaviour {
 
 	public void block(GameObject gate, GameObject ball) {
 		// The ball bounces away from the gate, at a speed that scales with its distance from the gate.
-		Vector2 direction = ball.gameObject.transform.position - gate.transform.position;
+		Vector2 direction = ball.transform.position - gate.transform.position;
 		ball.rigidbody2D.velocity = direction * blockSpeed;
 
 		GateController gateBehavior = gate.GetComponent<GateController>();
@@ -245,7 +236,7 @@ public class MatchController : MonoBehaviour {
 	}
 
 	private void spawnStunPowerUp(GameObject gate) {
-		Transform t = gate.transform.FindChild("gateSpawnPoint").transform;
+		Transform t = gate.transform.FindChild("gateSpawnPoint");
 		Instantiate(stunPowerUp, t.position, t.rotation);
 	}
 

@@ -6,8 +6,7 @@ public class MidFieldBarrier : MonoBehaviour {
 		if (other.gameObject.tag == "player") {
 			// Mirrors the horizontal velocity to push a player back from the middle line.
 			Vector2 otherVel = other.gameObject.rigidbody2D.velocity;
-			Vector2 barrierVel = new Vector2(-otherVel.x, otherVel.y);
-			other.rigidbody2D.velocity = barrierVel;
+			other.rigidbody2D.velocity = new Vector2(-otherVel.x, otherVel.y);
 			GameObject ball = GameObject.FindWithTag("ball");
 			// A player carrying the ball into the barrier loses it, and it is thrown with a fixed
 			// force.
