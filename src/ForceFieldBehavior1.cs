@@ -21,7 +21,7 @@ public class ForceFieldBehavior1 : MonoBehaviour {
 	private Vector2 endHaloScale;
 	private bool startedLerpingHalo;
 	private float timeToLerp;
-	private float scaleAmmount = 1.0f;
+	private float scaleAmount = 1.0f;
 	private float interruptedScale = 1.0f;
 	private bool isFieldDepleted;
 	private float resetTimer;
@@ -32,7 +32,7 @@ public class ForceFieldBehavior1 : MonoBehaviour {
 		clone.transform.parent = this.transform;
 		// The halo starts at full scale 1, which is the upper bound CheckFieldState expands back
 		// to.
-		clone.transform.localScale = new Vector2(scaleAmmount, scaleAmmount);
+		clone.transform.localScale = new Vector2(scaleAmount, scaleAmount);
 		SetColors();
 		resetTimer = timeToResetField;
 	}

@@ -23,7 +23,7 @@ public class ForceFieldBehavior2 : MonoBehaviour {
 	private Vector2 endHaloScale;
 	private bool startedLerpingHalo;
 	private float timeToLerp;
-	private float scaleAmmount = 1.0f;
+	private float scaleAmount = 1.0f;
 	private float interruptedScale = 1.0f;
 	private bool isFieldDepleted;
 	private float resetTimer;
@@ -33,7 +33,7 @@ public class ForceFieldBehavior2 : MonoBehaviour {
 	void Start () {
 		clone = Instantiate(halo, this.transform.position, this.transform.rotation) as GameObject;
 		clone.transform.parent = this.transform;
-		clone.transform.localScale = new Vector2(scaleAmmount, scaleAmmount);
+		clone.transform.localScale = new Vector2(scaleAmount, scaleAmount);
 		SetColors();
 		resetTimer = timeToResetField;
 	}

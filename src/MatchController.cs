@@ -180,10 +180,10 @@ public class MatchController : MonoBehaviour {
 	}
 
 	private void SpawnBallFromPortal(GameObject gate){
-		GameObject centerPortalObj = gate.transform.FindChild("gateSpawnPoint").gameObject;
+		GameObject spawnPoint = gate.transform.FindChild("gateSpawnPoint").gameObject;
 		// The ball leaves along the line from the gate centre through its spawn point.
-		Vector2 direction = centerPortalObj.transform.position - gate.transform.position;
-		GameObject newBall = Instantiate(ball, centerPortalObj.transform.position, centerPortalObj.transform.rotation) as GameObject;
+		Vector2 direction = spawnPoint.transform.position - gate.transform.position;
+		GameObject newBall = Instantiate(ball, spawnPoint.transform.position, spawnPoint.transform.rotation) as GameObject;
 		newBall.rigidbody2D.velocity = direction * portalSpeed;
 		
 	}
@@ -236,8 +236,8 @@ public class MatchController : MonoBehaviour {
 	}
 
 	private void spawnStunPowerUp(GameObject gate) {
-		Transform t = gate.transform.FindChild("gateSpawnPoint");
-		Instantiate(stunPowerUp, t.position, t.rotation);
+		Transform spawnPoint = gate.transform.FindChild("gateSpawnPoint");
+		Instantiate(stunPowerUp, spawnPoint.position, spawnPoint.rotation);
 	}
 
 	private void ResetMatch() {
