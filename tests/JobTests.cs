@@ -1,4 +1,4 @@
-// One short test a job of shared/jobs.md, through the scene that the example builds and the
+// One short test for each thing the game does, through the scene that the example builds and the
 // stand-in's frame loop. They share the engine's static state, so they run one at a time.
 using System.IO;
 using System.Linq;
