@@ -180,10 +180,10 @@ public class MatchController : MonoBehaviour {
 	}
 
 	private void SpawnBallFromPortal(GameObject gate){
-		GameObject spawnPoint = gate.transform.FindChild("gateSpawnPoint").gameObject;
+		Transform spawnPoint = gate.transform.FindChild("gateSpawnPoint");
 		// The ball leaves along the line from the gate centre through its spawn point.
-		Vector2 direction = spawnPoint.transform.position - gate.transform.position;
-		GameObject newBall = Instantiate(ball, spawnPoint.transform.position, spawnPoint.transform.rotation) as GameObject;
+		Vector2 direction = spawnPoint.position - gate.transform.position;
+		GameObject newBall = Instantiate(ball, spawnPoint.position, spawnPoint.rotation) as GameObject;
 		newBall.rigidbody2D.velocity = direction * portalSpeed;
 		
 	}
